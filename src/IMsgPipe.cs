@@ -166,7 +166,7 @@ public class IMsgPipe
 
         if (null != m_pParentPipe)
         {
-            bFlag = m_pParentPipe.ProcessMsg(msgId, direction, this);
+            bFlag = m_pParentPipe.ProcessMsg(msgId, direction, this, 0);
         }
 
         return bFlag;
@@ -181,17 +181,18 @@ public class IMsgPipe
     }
     protected bool ThrowMsg_Down(int msgId)
     {
-        return DispatchMsg(msgId, MsgDispatchDir.MDD_DOWN);
+        return DispatchMsg(msgId, MsgDispatchDir.MDD_DOWN, 0);
     }
 
     /// <summary>
-    /// Returns false when there is no dictionary, when the id is not registered, or when the stored
-    /// delegate has a different signature. The last case is also logged as an error.
+    /// With no delegate for the id, the method registered by name for it runs instead. Returns false
+    /// when neither is registered, or when the stored delegate has a different signature. The last
+    /// case is also logged as an error.
     /// </summary>
     protected bool FindAndExecute(int msgId)
     {
-        if (null == m_dictMsgCall)
-            return false;
+        if (null == m_dictMsgCall || !m_dictMsgCall.ContainsKey(msgId))
+            return ExecuteMsgFunc(msgId);
 
         bool rlt = false;
 
@@ -327,7 +328,7 @@ public class IMsgPipe
 
         if (null != m_pParentPipe)
         {
-            bFlag = m_pParentPipe.ProcessMsg(msgId, arg, direction, this);
+            bFlag = m_pParentPipe.ProcessMsg(msgId, arg, direction, this, 0);
         }
         else
         {
@@ -351,8 +352,8 @@ public class IMsgPipe
     /// </summary>
     protected bool FindAndExecute<T>(int msgId, T arg)
     {
-        if (null == m_dictMsgCall)
-            return false;
+        if (null == m_dictMsgCall || !m_dictMsgCall.ContainsKey(msgId))
+            return ExecuteMsgFunc(msgId, arg);
 
         bool rlt = false;
 
@@ -476,7 +477,7 @@ public class IMsgPipe
 
         if (null != m_pParentPipe)
         {
-            bFlag = m_pParentPipe.ProcessMsg(msgId, arg1, arg2, direction, this);
+            bFlag = m_pParentPipe.ProcessMsg(msgId, arg1, arg2, direction, this, 0);
         }
         else
         {
@@ -495,8 +496,8 @@ public class IMsgPipe
       
     protected bool FindAndExecute<T, U>(int msgId, T arg1,U arg2)
     {
-        if (null == m_dictMsgCall)
-            return false;
+        if (null == m_dictMsgCall || !m_dictMsgCall.ContainsKey(msgId))
+            return ExecuteMsgFunc(msgId, arg1, arg2);
 
         bool rlt = false;
 
@@ -638,8 +639,8 @@ public class IMsgPipe
   
     protected bool FindAndExecute<T, U, V>(int msgId, T arg1, U arg2, V arg3)
     {
-        if (null == m_dictMsgCall)
-            return false;
+        if (null == m_dictMsgCall || !m_dictMsgCall.ContainsKey(msgId))
+            return ExecuteMsgFunc(msgId, arg1, arg2, arg3);
 
         bool rlt = false;
 
@@ -778,8 +779,8 @@ public class IMsgPipe
     
     protected bool FindAndExecute<T, U, V, X>(int msgId, T arg1, U arg2,V arg3, X arg4)
     {
-        if (null == m_dictMsgCall)
-            return false;
+        if (null == m_dictMsgCall || !m_dictMsgCall.ContainsKey(msgId))
+            return ExecuteMsgFunc(msgId, arg1, arg2, arg3, arg4);
 
         bool rlt = false;
 
@@ -821,6 +822,20 @@ public class IMsgPipe
             else
                 m_dictMsgFunc.Add(nMsgID, method);
         }
+    }
+
+    /// <summary>
+    /// Runs the public method registered by name for the id on this node with the message's
+    /// arguments. Like a delegate handler, it counts as handled unless it sets the flag to false.
+    /// </summary>
+    private bool ExecuteMsgFunc(int msgId, params object[] args)
+    {
+        MethodInfo method;
+        if (null == m_dictMsgFunc || !m_dictMsgFunc.TryGetValue(msgId, out method))
+            return false;
+
+        method.Invoke(this, args);
+        return GetDoEventReturnFlag();
     }
         
     private void AddMsg(int nMsgID, Delegate callback)
