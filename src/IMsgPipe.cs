@@ -68,8 +68,7 @@ public class IMsgPipe
         if (!bFlag)
             bFlag = SwitchMsgUp2Down(msgId, ref direction, fromWhere);
 
-        // DispatchMsg always returns false, so from here a message reported handled below or above
-        // is not passed back to the caller.
+        // A message reported handled below or above is passed back to the caller.
         if (!bFlag)
             bFlag = DispatchMsg(msgId, direction, depth);
 
@@ -132,17 +131,17 @@ public class IMsgPipe
     }
     
     /// <summary>
-    /// Returns false even when the up or down dispatch handled the message. Directions other than
-    /// MDD_UP and MDD_DOWN are dropped.
+    /// Returns the up or down dispatch's result. Directions other than MDD_UP and MDD_DOWN are
+    /// dropped.
     /// </summary>
     protected bool DispatchMsg(int msgId, MsgDispatchDir direction = MsgDispatchDir.MDD_DOWN, int depth = 0)
     {
         bool bFlag = false;
 
         if (direction == MsgDispatchDir.MDD_UP)
-            DispatchMsg_Up(msgId, direction);
+            bFlag = DispatchMsg_Up(msgId, direction);
         else if (direction == MsgDispatchDir.MDD_DOWN)
-            DispatchMsg_Down(msgId, direction, null, depth);
+            bFlag = DispatchMsg_Down(msgId, direction, null, depth);
 
         else
         {
@@ -172,8 +171,8 @@ public class IMsgPipe
         return bFlag;
     }
     /// <summary>
-    /// Starts at the parent, not at this node. Its own handler is not run. Returns false in every
-    /// case because it goes through DispatchMsg.
+    /// Starts at the parent, not at this node. Its own handler is not run. Returns true when a node
+    /// above handles the message.
     /// </summary>
     protected bool ThrowMsg_Up(int msgId)
     {
@@ -299,16 +298,16 @@ public class IMsgPipe
         return bFlag;
     }
     /// <summary>
-    /// Always returns false, whatever the dispatch result.
+    /// Returns the up or down dispatch's result.
     /// </summary>
     protected bool DispatchMsg<T>(int msgId, T arg, MsgDispatchDir direction = MsgDispatchDir.MDD_DOWN, int depth = 0)
     {
         bool bFlag = false;
 
         if (direction == MsgDispatchDir.MDD_UP)
-            DispatchMsg_Up(msgId, arg, direction);
+            bFlag = DispatchMsg_Up(msgId, arg, direction);
         else if (direction == MsgDispatchDir.MDD_DOWN)
-            DispatchMsg_Down(msgId, arg, direction, null, depth);
+            bFlag = DispatchMsg_Down(msgId, arg, direction, null, depth);
 
         else
         {
@@ -448,16 +447,16 @@ public class IMsgPipe
     }
 
     /// <summary>
-    /// Always returns false, whatever the dispatch result.
+    /// Returns the up or down dispatch's result.
     /// </summary>
     protected bool DispatchMsg<T, U>(int msgId, T arg1, U arg2, MsgDispatchDir direction = MsgDispatchDir.MDD_DOWN, int depth = 0)
     {
         bool bFlag = false;
 
         if (direction == MsgDispatchDir.MDD_UP)
-            DispatchMsg_Up(msgId, arg1, arg2, direction);
+            bFlag = DispatchMsg_Up(msgId, arg1, arg2, direction);
         else if (direction == MsgDispatchDir.MDD_DOWN)
-            DispatchMsg_Down(msgId, arg1, arg2, direction, null, depth);
+            bFlag = DispatchMsg_Down(msgId, arg1, arg2, direction, null, depth);
 
         else
         {
@@ -591,16 +590,16 @@ public class IMsgPipe
     }
 
     /// <summary>
-    /// Always returns false, whatever the dispatch result.
+    /// Returns the up or down dispatch's result.
     /// </summary>
     protected bool DispatchMsg<T, U, V>(int msgId, T arg1, U arg2, V arg3, MsgDispatchDir direction = MsgDispatchDir.MDD_DOWN, int depth = 0)
     {
         bool bFlag = false;
 
         if (direction == MsgDispatchDir.MDD_UP)
-            DispatchMsg_Up(msgId, arg1, arg2, arg3, direction);
+            bFlag = DispatchMsg_Up(msgId, arg1, arg2, arg3, direction);
         else if (direction == MsgDispatchDir.MDD_DOWN)
-            DispatchMsg_Down(msgId, arg1, arg2, arg3, direction, null, depth);
+            bFlag = DispatchMsg_Down(msgId, arg1, arg2, arg3, direction, null, depth);
 
         else
         {
@@ -731,16 +730,16 @@ public class IMsgPipe
     }
 
     /// <summary>
-    /// Always returns false, whatever the dispatch result.
+    /// Returns the up or down dispatch's result.
     /// </summary>
     protected bool DispatchMsg<T, U, V, X>(int msgId, T arg1, U arg2, V arg3, X arg4, MsgDispatchDir direction = MsgDispatchDir.MDD_DOWN, int depth = 0)
     {
         bool bFlag = false;
 
         if (direction == MsgDispatchDir.MDD_UP)
-            DispatchMsg_Up(msgId, arg1, arg2, arg3, arg4, direction);
+            bFlag = DispatchMsg_Up(msgId, arg1, arg2, arg3, arg4, direction);
         else if (direction == MsgDispatchDir.MDD_DOWN)
-            DispatchMsg_Down(msgId, arg1, arg2, arg3, arg4, direction, null, depth);
+            bFlag = DispatchMsg_Down(msgId, arg1, arg2, arg3, arg4, direction, null, depth);
 
         else
         {

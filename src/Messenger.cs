@@ -173,6 +173,9 @@ public class Messenger
                 if (callback != null)
                 {
                     callback();
+                    // A listener that removed itself or an earlier one shifted the list: stay on this index.
+                    if (i < lst.Count && lst[i] != (Delegate)callback)
+                        i--;
                 }
                 else
                 {
@@ -198,6 +201,8 @@ public class Messenger
                 if (callback != null)
                 {
                     callback(arg1);
+                    if (i < lst.Count && lst[i] != (Delegate)callback)
+                        i--;
                 }
                 else
                 {
@@ -220,6 +225,8 @@ public class Messenger
                 if (callback != null)
                 {
                     callback(arg1, arg2);
+                    if (i < lst.Count && lst[i] != (Delegate)callback)
+                        i--;
                 }
                 else
                 {
@@ -243,6 +250,8 @@ public class Messenger
                 if (callback != null)
                 {
                     callback(arg1, arg2, arg3);
+                    if (i < lst.Count && lst[i] != (Delegate)callback)
+                        i--;
                 }
                 else
                 {
@@ -264,6 +273,8 @@ public class Messenger
                 if (callback != null)
                 {
                     callback(arg1, arg2, arg3, arg4);
+                    if (i < lst.Count && lst[i] != (Delegate)callback)
+                        i--;
                 }
                 else
                 {

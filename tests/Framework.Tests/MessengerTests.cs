@@ -33,6 +33,9 @@ public class MessengerTests
         Callback<int> kept = a => m_listGot.Add("kept " + a);
         Callback<int> removed = a => m_listGot.Add("removed");
         Callback<int> removedAll = a => m_listGot.Add("removedAll");
+        Callback<int> once = null;
+        once = a => { m_listGot.Add("once"); m_messenger.RemoveListener(GMsgID.GMsg_Pay_Success, once); };
+        m_messenger.AddListener(GMsgID.GMsg_Pay_Success, once);
         m_messenger.AddListener(GMsgID.GMsg_Pay_Success, kept);
         m_messenger.AddListener(GMsgID.GMsg_Pay_Success, kept);
         m_messenger.AddListener<string>(GMsgID.GMsg_Pay_Success, s => m_listGot.Add("string"));
@@ -43,7 +46,8 @@ public class MessengerTests
 
         m_messenger.Broadcast(GMsgID.GMsg_Pay_Success, 2);
 
-        Assert.Equal(new[] { "kept 2" }, m_listGot);
+        // once removed itself while called: the listener after it still runs.
+        Assert.Equal(new[] { "once", "kept 2" }, m_listGot);
         Assert.Equal(new object[] { "Broadcasting message \"GMsg_Pay_Success\" but listeners have a different signature than the broadcaster." }, listWarnings);
     }
 }

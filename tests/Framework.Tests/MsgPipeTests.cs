@@ -21,9 +21,9 @@ public class Node : IMsgPipe
     public IMsgPipe Parent { get { return m_pParentPipe; } }
     public int ChildCount { get { return null == m_listChilePipe ? 0 : m_listChilePipe.Count; } }
 
-    public void Up(int msgId) { ThrowMsg_Up(msgId); }
+    public bool Up(int msgId) { return ThrowMsg_Up(msgId); }
     public void Up<T>(int msgId, T arg) { ThrowMsg_Up(msgId, arg); }
-    public void Down(int msgId) { ThrowMsg_Down(msgId); }
+    public bool Down(int msgId) { return ThrowMsg_Down(msgId); }
 
     public MsgCallback Take() { return () => m_listGot.Add(m_strName); }
     public MsgCallback Pass() { return () => { m_listGot.Add(m_strName); SetDoEventReturnFlag(false); }; }
@@ -64,18 +64,23 @@ public class MsgPipeTests
     [Fact]
     public void DownRunsOwnHandlerThenChildrenInOrderUntilOneTakesIt()
     {
-        Node root = N("root"), c1 = N("c1"), c2 = N("c2"), c3 = N("c3");
+        Node root = N("root"), c1 = N("c1"), c2 = N("c2"), c3 = N("c3"), g = N("g");
         root.PlugInMsgPipe(c1);
         root.PlugInMsgPipe(c2);
         root.PlugInMsgPipe(c3);
+        c1.PlugInMsgPipe(g);
         root.RegisterMsg(1, root.Pass());
         c1.RegisterMsg(1, c1.Pass());
         c2.RegisterMsg(1, c2.Take());
         c3.RegisterMsg(1, c3.Take());
+        g.RegisterMsg<int>(5, v => m_listGot.Add("g " + v));
+        c2.RegisterMsg<int>(5, v => m_listGot.Add("c2 " + v));
 
         root.ProcessMsg(1);
+        // A grandchild that takes a message stops the walk and is reported to the caller.
+        Assert.True(root.ProcessMsg(5, 7));
 
-        Assert.Equal(new[] { "root", "c1", "c2" }, m_listGot);
+        Assert.Equal(new[] { "root", "c1", "c2", "g 7" }, m_listGot);
     }
 
     [Fact]
@@ -135,8 +140,8 @@ public class MsgPipeTests
         mid.RegisterMsg(4, mid.Pass());
         root.RegisterMsg(4, root.Take());
 
-        leaf.Up(4);
-        root.Down(4);
+        Assert.True(leaf.Up(4));
+        Assert.True(root.Down(4));
 
         Assert.Equal(new[] { "mid", "root", "mid", "leaf" }, m_listGot);
     }
